@@ -16,7 +16,7 @@ public class Scr_DynamiteBoom : Photon.MonoBehaviour {
 	}
 	void DestoryTime()
 	{
-		if (!photonView.isMine)
+		if (photonView.isMine)
 		{
 			PhotonNetwork.Destroy(this.gameObject);
 		}
