@@ -84,8 +84,8 @@ public class Scr_AMMRPG : Photon.MonoBehaviour
 
 		float distToGround = 1f;
 		RaycastHit hit;
-		// Short probe ahead of the nose; any hit within 1 unit detonates.
-		if (Physics.Raycast(transform.position + transform.forward, transform.forward * 2, out hit, distToGround))
+		// Short probe ahead of the nose; the first hit within 1 unit detonates.
+		if (!bome && Physics.Raycast(transform.position + transform.forward, transform.forward * 2, out hit, distToGround))
 		{
 			getdestory();
 		}

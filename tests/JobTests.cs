@@ -257,12 +257,12 @@ public class JobTests
 	public void Job11_RocketHitAhead()
 	{
 		Scr_Zombie zombie = Spawn<Scr_Zombie>("Zombie", 0, 20);
+		zombie.hp = 150;
 		Scr_AMMRPG rocket = Spawn<Scr_AMMRPG>("Rocket", 0, 15);
 		rocket.speed_bullet = 10;
-		Run(0.3f);
-		Assert.True(zombie == null);
-		Run(0.2f);
+		Run(0.5f);
 		Assert.True(rocket == null);
+		Assert.Equal(50, zombie.hp);
 	}
 
 	[Fact]
