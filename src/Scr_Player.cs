@@ -38,7 +38,7 @@ public class Scr_Player : Photon.MonoBehaviour
             player_hand = GetComponentInChildren<Scr_Hand>().gameObject;
             Sui_player.In.txt_kill.text = Sui_player.In.player_kill + " Kill";
 
-            Panel_Box = GameObject.Find("Panel_Box").gameObject;
+            Panel_Box = GameObject.Find("Panel_Box");
             reSlot();
             for (int i=0;i< BoxName.Length; i++)
             {
@@ -86,25 +86,24 @@ public class Scr_Player : Photon.MonoBehaviour
              if (BoxName[i] != string.Empty)
              {
 
-                   GameObject[] aa = Load_GameData.In.BoxObj;
-                   GameObject qq = null;
+                   GameObject boxObj = null;
 
-                   foreach (GameObject item in aa)
+                   foreach (GameObject item in Load_GameData.In.BoxObj)
                    {
                        if (item.name == BoxName[i])
                        {
-                          qq = item;
+                          boxObj = item;
                           break;
                        }
                     }
 
-                    if (qq != null)
+                    if (boxObj != null)
                     {
-                        GameObject obg1 = Instantiate(Resources.Load("Swod/UI_Gun")) as GameObject;
+                        GameObject iconGun = Instantiate(Resources.Load("Swod/UI_Gun")) as GameObject;
 
-                        obg1.transform.SetParent(Panel_Box.transform.GetChild(i).transform, false);
-                        obg1.transform.localPosition = new Vector3(0, 0, -3);
-                        obg1.transform.GetComponent<MeshFilter>().sharedMesh = qq.transform.GetComponent<MeshFilter>().sharedMesh;
+                        iconGun.transform.SetParent(Panel_Box.transform.GetChild(i).transform, false);
+                        iconGun.transform.localPosition = new Vector3(0, 0, -3);
+                        iconGun.transform.GetComponent<MeshFilter>().sharedMesh = boxObj.transform.GetComponent<MeshFilter>().sharedMesh;
                     }
              }
 
@@ -114,10 +113,9 @@ public class Scr_Player : Photon.MonoBehaviour
         {
             Sui_player.In.player_kill = 99;
         }
-        PhotonPlayer phapp = photonView.owner;
         ExitGames.Client.Photon.Hashtable playerCustomProperty = new ExitGames.Client.Photon.Hashtable();
         playerCustomProperty.Add("kill", Sui_player.In.player_kill);
-        phapp.SetCustomProperties(playerCustomProperty);
+        photonView.owner.SetCustomProperties(playerCustomProperty);
 
         Invoke("reSlot",1);
     }
@@ -195,10 +193,9 @@ public class Scr_Player : Photon.MonoBehaviour
         if (Load_GameData.In.GetCodeFormName(BoxName[code])>=0)
         {
            
-            PhotonPlayer phapp = photonView.owner;
             ExitGames.Client.Photon.Hashtable playerCustomProperty = new ExitGames.Client.Photon.Hashtable();
             playerCustomProperty.Add("gun", BoxName[code]);
-            phapp.SetCustomProperties(playerCustomProperty);
+            photonView.owner.SetCustomProperties(playerCustomProperty);
         }
     }
 
@@ -210,23 +207,23 @@ public class Scr_Player : Photon.MonoBehaviour
         {
             if (other.transform.GetComponent<Item_Gun>().auto_pick)
             {
-                Item_Gun ai1 = other.transform.GetComponent<Item_Gun>();
-                ai1.wait_pick = true;
-                transform.GetComponent<Scr_BagItem>().AddItem(ai1.item_name, ai1.item_type, ai1.item_num);
-                ai1.GetDestroyRpc();
+                Item_Gun floorItem = other.transform.GetComponent<Item_Gun>();
+                floorItem.wait_pick = true;
+                transform.GetComponent<Scr_BagItem>().AddItem(floorItem.item_name, floorItem.item_type, floorItem.item_num);
+                floorItem.GetDestroyRpc();
             }
             else
             {
-                Item_Gun ai1 = other.transform.GetComponent<Item_Gun>();
-                if (!ai1.wait_pick)
+                Item_Gun floorItem = other.transform.GetComponent<Item_Gun>();
+                if (!floorItem.wait_pick)
                 {
                  other.transform.GetComponent<Item_Gun>().wait_pick = true;
-                 GameObject obj1 = Instantiate(Resources.Load("Button_Item")) as GameObject;
-                 obj1.transform.SetParent(Sui_player.In.panel_itemPick.transform,false);
-                    obj1.transform.GetComponent<Scr_Btn_PickItem>().itempick_obj = other.gameObject;
-                    obj1.transform.GetComponent<Scr_Btn_PickItem>().itempick_code = ai1.item_code;
-                    obj1.transform.GetComponent<Scr_Btn_PickItem>().itempick_name = ai1.item_name;
-                    obj1.transform.GetComponent<Scr_Btn_PickItem>().player_obj = gameObject;
+                 GameObject pickButton = Instantiate(Resources.Load("Button_Item")) as GameObject;
+                 pickButton.transform.SetParent(Sui_player.In.panel_itemPick.transform,false);
+                    pickButton.transform.GetComponent<Scr_Btn_PickItem>().itempick_obj = other.gameObject;
+                    pickButton.transform.GetComponent<Scr_Btn_PickItem>().itempick_code = floorItem.item_code;
+                    pickButton.transform.GetComponent<Scr_Btn_PickItem>().itempick_name = floorItem.item_name;
+                    pickButton.transform.GetComponent<Scr_Btn_PickItem>().player_obj = gameObject;
                 }
             }
 
