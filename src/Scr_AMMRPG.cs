@@ -38,28 +38,28 @@ public class Scr_AMMRPG : Photon.MonoBehaviour
 	IEnumerator ChackATK_Boom()
 	{
 		// Blast radius is 6 units; each collider is checked once per call.
-		Collider[] targetsInViewRadius = Physics.OverlapSphere(transform.position, 6);
+		Collider[] targetsInRadius = Physics.OverlapSphere(transform.position, 6);
 		
-		for (int i = 0; i < targetsInViewRadius.Length; i++)
+		for (int i = 0; i < targetsInRadius.Length; i++)
 		{
 
-			if (targetsInViewRadius[i].transform.tag == "Player")
+			if (targetsInRadius[i].transform.tag == "Player")
 			{
 				// Player damage is sent to the owning client so that client applies its own health
 				// loss.
-				targetsInViewRadius[i].transform.GetComponent<Scr_Player>().photonView.RPC("Dmg_Shoot", targetsInViewRadius[i].transform.GetComponent<Scr_Player>().photonView.owner, 100);
+				targetsInRadius[i].transform.GetComponent<Scr_Player>().photonView.RPC("Dmg_Shoot", targetsInRadius[i].transform.GetComponent<Scr_Player>().photonView.owner, 100);
 			}
-			if (targetsInViewRadius[i].transform.tag == "Zombie")
+			if (targetsInRadius[i].transform.tag == "Zombie")
 			{
-				targetsInViewRadius[i].transform.GetComponent<Scr_Zombie>().hp -= 100;
-				if (targetsInViewRadius[i].transform.GetComponent<Scr_Zombie>().hp <= 0)
+				targetsInRadius[i].transform.GetComponent<Scr_Zombie>().hp -= 100;
+				if (targetsInRadius[i].transform.GetComponent<Scr_Zombie>().hp <= 0)
 				{
 					// Kill credit goes to the local player running this blast, and the zombie
 					// destroy is handled by the master client.
 					Sui_player.In.player_kill++;
 					Sui_player.In.txt_kill.text = Sui_player.In.player_kill + " Kill";
 
-					targetsInViewRadius[i].transform.GetComponent<Scr_Zombie>().photonView.RPC("DestroyRpc", PhotonTargets.MasterClient, new object[0]);
+					targetsInRadius[i].transform.GetComponent<Scr_Zombie>().photonView.RPC("DestroyRpc", PhotonTargets.MasterClient, new object[0]);
 				}
 			}
 		}
@@ -82,10 +82,10 @@ public class Scr_AMMRPG : Photon.MonoBehaviour
 		if (!photonView.isMine)
 			return;
 
-		float distToGround = 1f;
+		float probeDistance = 1f;
 		RaycastHit hit;
 		// Short probe ahead of the nose; the first hit within 1 unit detonates.
-		if (!bome && Physics.Raycast(transform.position + transform.forward, transform.forward * 2, out hit, distToGround))
+		if (!bome && Physics.Raycast(transform.position + transform.forward, transform.forward * 2, out hit, probeDistance))
 		{
 			getdestory();
 		}

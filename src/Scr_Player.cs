@@ -296,10 +296,10 @@ public class Scr_Player : Photon.MonoBehaviour
 
     IEnumerator Zombie_ATK()
     {
-                Collider[] targetsInViewRadius = Physics.OverlapSphere(transform.position, 2);
-                for (int i = 0; i < targetsInViewRadius.Length; i++)
+                Collider[] targetsInRadius = Physics.OverlapSphere(transform.position, 2);
+                for (int i = 0; i < targetsInRadius.Length; i++)
                 {
-                    if (targetsInViewRadius[i].transform.tag == "Zombie")
+                    if (targetsInRadius[i].transform.tag == "Zombie")
                     {
                          player_hp -= 10;
                          Sui_player.In.img_hp.fillAmount = (float)player_hp / 200;
