@@ -61,8 +61,7 @@ public class Table : MonoBehaviour
 			// room-sized lists.
 			var selectSort = score.OrderByDescending(s => s.score);
 
-			int n = 0;
-			for (n = 0; n < selectSort.Count(); n++)
+			for (int n = 0; n < selectSort.Count(); n++)
 			{
 				// Only the first top rows are shown; a top of 0 or less is never matched, so every
 				// player is listed.
