@@ -5,14 +5,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of jobs.md, on the example's scene: Player1 (local, master) at 0 and Player2 at x 50.
-public class JobTests
+// The game's behaviour, tested on the example's scene: Player1 (local, master) at 0 and Player2 at x 50.
+public class GameTests
 {
 	readonly PhotonPlayer me, other;
 	readonly GameObject mine, theirs;
 	readonly Table table;
 
-	public JobTests()
+	public GameTests()
 	{
 		Engine.Clear();
 		me = Example.Join("Player1", "Player2");
@@ -62,7 +62,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job01_LocalPlayerSpawns()
+	public void LocalPlayerSpawns()
 	{
 		PlayerPrefs.SetInt("offline", 1);
 		PlayerPrefs.SetInt("hero", 1);
@@ -81,7 +81,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_RemotePlayerSpawns()
+	public void RemotePlayerSpawns()
 	{
 		other.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "hero", 2 }, { "gun", "Rifle" }, { "hp", 150 }, { "def", 5 } });
 		Run(0.02f);
@@ -94,7 +94,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_HudAndSlotsRefreshEverySecond()
+	public void HudAndSlotsRefreshEverySecond()
 	{
 		Run(0.02f);
 		Mine.BoxName[0] = "Rifle";
@@ -107,7 +107,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_EquipAWeaponFromASlot()
+	public void EquipAWeaponFromASlot()
 	{
 		Run(0.02f);
 		Mine.BoxName[0] = "Stick";
@@ -122,7 +122,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_ShotDamageAndDeath()
+	public void ShotDamageAndDeath()
 	{
 		Run(0.02f);
 		PhotonNetwork.player = other;
@@ -140,7 +140,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_ZombieBites()
+	public void ZombieBites()
 	{
 		Spawn<Scr_Zombie>("Zombie", 1.5f, 0);
 		Spawn<Scr_Zombie>("Zombie", 0, -2);
@@ -156,7 +156,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_WalkOntoAFloorItem()
+	public void WalkOntoAFloorItem()
 	{
 		Run(0.02f);
 		Item_Gun ammo = Item("ItemAmm", "Bullets", true), gun = Item("ItemGun", "Rifle", false);
@@ -171,7 +171,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_PickButton()
+	public void PickButtonTakesTheItem()
 	{
 		Run(0.02f);
 		Mine.BoxName[0] = "Pistol";
@@ -194,7 +194,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_PickButtonForAHeldGunOrAFullBag()
+	public void PickButtonForAHeldGunOrAFullBag()
 	{
 		Run(0.02f);
 		Mine.BoxName[3] = "Rifle";
@@ -212,7 +212,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_MapBoundsAndHpBar()
+	public void MapBoundsAndHpBar()
 	{
 		Run(0.02f);
 		mine.transform.position = new Vector3(300, -20, -900);
@@ -222,7 +222,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_Bullet()
+	public void Bullet()
 	{
 		Scr_AMM1 bullet = Spawn<Scr_AMM1>("Bullet", 0, 20);
 		bullet.speed_bullet = 10;
@@ -234,7 +234,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_RocketFuseHitsPlayersAndZombiesNearby()
+	public void RocketFuseHitsPlayersAndZombiesNearby()
 	{
 		Run(0.02f);
 		Scr_Zombie zombie = Spawn<Scr_Zombie>("Zombie", 44, 0);
@@ -254,7 +254,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_RocketHitAhead()
+	public void RocketHitAhead()
 	{
 		Scr_Zombie zombie = Spawn<Scr_Zombie>("Zombie", 0, 20);
 		zombie.hp = 150;
@@ -266,7 +266,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_Dynamite()
+	public void Dynamite()
 	{
 		Scr_DynamiteBoom dynamite = Spawn<Scr_DynamiteBoom>("Dynamite", 0, 30);
 		Run(4.9f);
@@ -278,7 +278,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_PlayerSync()
+	public void PlayerSync()
 	{
 		Run(0.02f);
 		mine.transform.position = new Vector3(0, 0, 10);
@@ -299,7 +299,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_Scoreboard()
+	public void Scoreboard()
 	{
 		Hud.player_kill = 3;
 		Run(0.02f);
